@@ -1,0 +1,22 @@
+using System;
+using System.Windows;
+using Microsoft.Win32;
+using System.Drawing.Imaging;
+using System.Drawing.Drawing2D;
+
+
+namespace PinDesktop
+{
+    /// <summary>
+    /// Carries a DesktopState to handlers; the state cannot change after construction.
+    /// </summary>
+    public class DesktopEventArgs : EventArgs
+    {
+        public DesktopEventArgs(DesktopState state)
+        {
+            DesktopBgState = state;
+        }
+
+        public DesktopState DesktopBgState { get; private set; }
+    }
+}
