@@ -523,6 +523,24 @@ namespace PinDesktop
             }
         }
 
+        /// <summary>
+        /// 保存浏览器中显示的大图，供滤镜使用
+        /// </summary>
+        private void SaveBrowserImage()
+        {
+            string filename = PinPath.PinImageSavePath + currentImage.Name.Substring(0, currentImage.Name.Length - 7) + "554.jpg";
+            try
+            {
+                var size = DownloadImage.Download(ConvertUrl(currentImage.Url), filename);
+                loadedImageWidth = size.Width;
+                loadedImageHeight = size.Height;
+            }
+            catch (System.Net.WebException)
+            {
+                // 下载失败时不生成文件，UseFilter 不应用滤镜
+            }
+        }
+
         private void Filter(string input, string output, int index, int width, int height)
         {
             ImageFilter saveImage = new ImageFilter(input, output, width, height);
