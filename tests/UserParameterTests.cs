@@ -80,7 +80,7 @@ namespace PinDesktop.Tests
         }
 
         [Fact]
-        public void Str2ColorReadsThreeOrFourPartsElseWhite()
+        public void Str2ColorReadsThreePartsAsOpaqueElseWhite()
         {
             ThemeData theme = new ThemeData();
             Assert.Equal(Color.FromArgb(255, 1, 2, 3).ToArgb(), theme.Str2Color("1,2,3").ToArgb());
