@@ -18,10 +18,9 @@ namespace PinDesktop
 
         private void BootRun_Click(object sender, RoutedEventArgs e)
         {
-            Uac.UacValidate("BootRun.exe");
-            // Closes the dialog and makes ShowDialog return true; WPF throws if this window was
-            // not opened with ShowDialog.
-            this.DialogResult = true;
+            // Closes the dialog and makes ShowDialog return whether BootRun started; WPF throws if
+            // this window was not opened with ShowDialog.
+            this.DialogResult = Uac.UacValidate(System.AppDomain.CurrentDomain.BaseDirectory + "BootRun.exe");
         }
 
         private void Cancel_Click(object sender, RoutedEventArgs e)

@@ -56,13 +56,16 @@ namespace PinDesktop
             TextureBrush texturebrush ;
             if (File.Exists(bgImagePath))
             {
-                texturebrush = new TextureBrush(Bitmap.FromFile(bgImagePath));
+                using (Image bgImage = Bitmap.FromFile(bgImagePath))
+                    texturebrush = new TextureBrush(bgImage);
             }
             else
             {
-                texturebrush = new TextureBrush((Bitmap)resManager.GetObject("paper"));
+                using (Bitmap paper = (Bitmap)resManager.GetObject("paper"))
+                    texturebrush = new TextureBrush(paper);
             }
             g.FillRectangle(texturebrush, new Rectangle(0, 0, width, height));
+            texturebrush.Dispose();
 
             int startW = 0, startH = 0;
             int horSpace = 15;
@@ -116,9 +119,11 @@ namespace PinDesktop
                     if (File.Exists(savepath + im.Name))
                     {
                         using (Bitmap image = new Bitmap(savepath + im.Name))
+                        using (SolidBrush fillBrush = new SolidBrush(fillColor))
+                        using (Pen boderPen = new Pen(boderColor))
                         {
-                            g.FillRectangle(new SolidBrush(fillColor), new Rectangle(startW, startH, im.Width + 2 * xspace, im.Height + 2 * yspace));
-                            g.DrawRectangle(new Pen(new SolidBrush(boderColor)), startW, startH, im.Width + 2 * xspace, im.Height + 2 * yspace);
+                            g.FillRectangle(fillBrush, new Rectangle(startW, startH, im.Width + 2 * xspace, im.Height + 2 * yspace));
+                            g.DrawRectangle(boderPen, startW, startH, im.Width + 2 * xspace, im.Height + 2 * yspace);
                             g.DrawImage(image, startW + xspace, startH + yspace, im.Width, im.Height);
                         }
                     }

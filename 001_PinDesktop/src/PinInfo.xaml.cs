@@ -355,9 +355,9 @@ namespace PinDesktop
         {
             if (pinInfos != null && currentImage != null)
             {
-                // Only the in-memory list changes. The wallpaper is then rebuilt from what is
-                // left.
-                pinInfos.PinImages.Remove(currentImage);
+                // Only the in-memory list changes: every copy of the picture in the layout goes. The
+                // wallpaper is then rebuilt from what is left.
+                pinInfos.PinImages.RemoveAll(img => img.Url == currentImage.Url);
                 string bgName = "bg.bmp";
                 ThemeData data = new ThemeData();
                 string pinSettingPath = "PinSetting.xml";
@@ -576,6 +576,9 @@ namespace PinDesktop
                 UserParameter.GetTheme(PinPath.PinSettingPath + pinSettingPath, data);
                 //应用滤镜
                 int index = pinInfos.PinImages.FindIndex(img => img.Name == currentImage.Name);
+                // 换过壁纸或不喜欢后，选中的图片已不在当前壁纸中
+                if (index < 0)
+                    return;
                 // Built from the unfiltered name, so filters replace each other instead of
                 // stacking. "a.jpg" gives "aGotham.jpg", then "aToaster.jpg".
                 imgforFilter[index].Name = BuildFilterName(currentImage.Name, filterIndex);

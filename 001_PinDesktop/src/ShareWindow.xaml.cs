@@ -22,19 +22,20 @@ namespace PinDesktop
 
         public void Share(string type)
         {
-            string info = "刚刚从桌面故事中看到一张好图，与大家分享分享。\n" + currentImage.Title;
-            string url = "http://v.t.sina.com.cn/share/share.php?url=www.wallpaper-share.example&title=" + info + "&pic=" + currentImage.Url;
+            string info = System.Uri.EscapeDataString("刚刚从桌面故事中看到一张好图，与大家分享分享。\n" + currentImage.Title);
+            string pic = System.Uri.EscapeDataString(currentImage.Url);
+            string url = "http://v.t.sina.com.cn/share/share.php?url=www.wallpaper-share.example&title=" + info + "&pic=" + pic;
             
             switch (type)
             {
                 case "xlWeibo":
-                    url = "http://v.t.sina.com.cn/share/share.php?url=www.wallpaper-share.example&title=" + info + "&pic=" + currentImage.Url;
+                    url = "http://v.t.sina.com.cn/share/share.php?url=www.wallpaper-share.example&title=" + info + "&pic=" + pic;
                     break;
                 case "qqWeibo":
-                    url = "http://share.v.t.qq.com/index.php?c=share&a=index&url=www.wallpaper-share.example&title=" + info + "&pic=" + currentImage.Url;
+                    url = "http://share.v.t.qq.com/index.php?c=share&a=index&url=www.wallpaper-share.example&title=" + info + "&pic=" + pic;
                     break;
                 case "qqSpace":
-                    url = "http://sns.qzone.qq.com/cgi-bin/qzshare/cgi_qzshare_onekey?url=www.wallpaper-share.example&title=" + info + "&pics=" + currentImage.Url;
+                    url = "http://sns.qzone.qq.com/cgi-bin/qzshare/cgi_qzshare_onekey?url=www.wallpaper-share.example&title=" + info + "&pics=" + pic;
                     break;
                 default:
                     // An unknown type returns without navigating, and the browser keeps its

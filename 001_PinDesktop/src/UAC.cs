@@ -27,7 +27,8 @@ namespace PinDesktop
         /// 以UAC的方式重启程序
         /// </summary>
         /// <param name="filename">应用程序的绝对路径</param>
-        public static void UacValidate(string filename)
+        /// <returns>程序是否已启动</returns>
+        public static bool UacValidate(string filename)
         {
             ProcessStartInfo startInfo = new ProcessStartInfo();
             startInfo.WorkingDirectory = Environment.CurrentDirectory;
@@ -38,13 +39,14 @@ namespace PinDesktop
             try
             {
                 Process.Start(startInfo);
+                return true;
             }
             catch (Win32Exception)
             {
-                // Declining the UAC prompt raises Win32Exception, and the user only sees this
-                // message.
+                // Declining the UAC prompt raises Win32Exception; the user sees this message and
+                // the caller gets false.
                 MessageBox.Show(Properties.Resources.NoAdminPrivileges, Properties.Resources.NoAdminPrivilegesTitle);
-                return;
+                return false;
             }
         }
     }

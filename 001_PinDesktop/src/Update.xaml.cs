@@ -16,9 +16,9 @@ namespace PinDesktop
 
         private void Update_Click(object sender, RoutedEventArgs e)
         {
-            Uac.UacValidate("PinUpdate.exe");
-            // Only valid when shown via ShowDialog; assigning closes the window and returns true.
-            DialogResult = true;
+            // Only valid when shown via ShowDialog; assigning closes the window, and ShowDialog
+            // returns true only when PinUpdate started.
+            DialogResult = Uac.UacValidate(System.AppDomain.CurrentDomain.BaseDirectory + "PinUpdate.exe");
         }
 
         private void Cancel_Click(object sender, RoutedEventArgs e)

@@ -29,12 +29,12 @@ namespace PinDesktop
             ImageFilterBW.RunWorkerCompleted += new RunWorkerCompletedEventHandler(ImageFilterBW_RunWorkerCompleted);
         }
         /// <summary>
-        /// BackgroundWorker raises this after DoWork ends, even if DoWork threw, so the event does
-        /// not by itself mean the file was written.
+        /// BackgroundWorker raises this after DoWork ends, even if DoWork threw; the event is passed
+        /// on only when DoWork did not throw.
         /// </summary>
         private void ImageFilterBW_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (ImageFilterCompleteEvent != null)
+            if (e.Error == null && ImageFilterCompleteEvent != null)
                 ImageFilterCompleteEvent(this, new EventArgs());
         }
 
@@ -113,7 +113,7 @@ namespace PinDesktop
 
         public void Frame(string input, string frame, string output)
         {
-            string command = String.Format("{0} ( \"{1}\" -resize {2}x{3}! -unsharp 1.5×??1.0+1.5+0.02 ) -flatten {4}", input, frame, ImageWidth, ImageHeight, output);
+            string command = String.Format("{0} ( \"{1}\" -resize {2}x{3}! -unsharp 1.5x1.0+1.5+0.02 ) -flatten {4}", input, frame, ImageWidth, ImageHeight, output);
             RunConvert(command);
         }
 
@@ -183,6 +183,7 @@ namespace PinDesktop
             convert.StartInfo.RedirectStandardError = false;
             convert.Start();
             convert.WaitForExit();
+            convert.Dispose();
         }
     }
 }

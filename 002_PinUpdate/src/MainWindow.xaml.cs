@@ -26,7 +26,10 @@ namespace PinUpdate
             UpdatePath = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\PinDesktop\Update\";
             xmlname = UpdatePath + "UpdateFileListClient.xml";
 
-            UpdateFile("PinDesktop");
+            if (!UpdateFile("PinDesktop"))
+            {
+                MessageBox.Show("更新失败。");
+            }
 
             if (reinstall)
             {
@@ -98,7 +101,8 @@ namespace PinUpdate
                 Process.Start(InstallPath);
             }
             Thread.Sleep(500);
-            this.Close();
+            // 在构造函数中调用，窗口显示后再关闭
+            Dispatcher.BeginInvoke(new Action(Close));
         }
 
         private void ReStart()
@@ -108,17 +112,19 @@ namespace PinUpdate
                 for (int i = 0; i < 20; i++)
                 {
                     Thread.Sleep(500);
-                    if (File.Exists("PinDesktop.exe"))
+                    if (File.Exists(SoftWarePath + "PinDesktop.exe"))
                     {
                         break;
                     }
                 }
-                Process.Start("PinDesktop.exe");
-                this.Close();
+                Process.Start(SoftWarePath + "PinDesktop.exe");
             }
             catch (Exception)
             {
+                MessageBox.Show("无法启动 PinDesktop.exe，请手动启动。");
             }
+            // 在构造函数中调用，窗口显示后再关闭
+            Dispatcher.BeginInvoke(new Action(Close));
         }
     }
 }
