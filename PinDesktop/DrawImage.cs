@@ -47,12 +47,10 @@ namespace PinDesktop
             // as they are.
             if (images.Count == 0)
                 return;
-            Bitmap bitmap = null;
-            bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+            Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb);
             bitmap.SetResolution(PreviewResolution, PreviewResolution);
             Graphics g = Graphics.FromImage(bitmap);
             System.Resources.ResourceManager resManager = PinDesktop.Properties.Resources.ResourceManager;  
-            String currentFile = System.IO.Directory.GetCurrentDirectory();  
             TextureBrush texturebrush ;
             if (File.Exists(bgImagePath))
             {
@@ -112,7 +110,7 @@ namespace PinDesktop
                         break;
                     // This changes the caller's objects; the copy below keeps this placement when
                     // the same image is placed again in a later pass.
-                    im.Position = new PointF((float)(startW), (float)startH);
+                    im.Position = new PointF(startW, startH);
                     // 保存图片信息
                     imageMsg.Add(new ImageDescription(im));
                     // 绘图

@@ -49,11 +49,11 @@ namespace PinDesktop
             // still fires.
             switch (FilterIndex)
             {
-                case 000: Gotham(ImageName, SavePath); break;
-                case 001: Toaster(ImageName, SavePath); break;
-                case 002: Nashville(ImageName, SavePath); break;
-                case 003: Lomo(ImageName, SavePath); break;
-                case 004: Kelvin(ImageName, SavePath); break;
+                case 0: Gotham(ImageName, SavePath); break;
+                case 1: Toaster(ImageName, SavePath); break;
+                case 2: Nashville(ImageName, SavePath); break;
+                case 3: Lomo(ImageName, SavePath); break;
+                case 4: Kelvin(ImageName, SavePath); break;
             }
         }
 
@@ -102,12 +102,11 @@ namespace PinDesktop
 
         public void colortone(string input, string color, int level, string output, int type = 0)
         {
-            int clevel = level;
             // The blend weights always sum to 100, e.g. level 100 gives 100,0 and level 30 gives
             // 30,70.
-            int nclevel = 100 - clevel;
+            int nclevel = 100 - level;
             string mask = type == 0 ? "-negate" : "";
-            string command = String.Format("{0} ( -clone 0 -fill {1} -colorize 100% ) ( -clone 0 -colorspace gray {2} ) -compose blend -define compose:args={3},{4} -composite {5}", input, color, mask, clevel, nclevel, output);
+            string command = String.Format("{0} ( -clone 0 -fill {1} -colorize 100% ) ( -clone 0 -colorspace gray {2} ) -compose blend -define compose:args={3},{4} -composite {5}", input, color, mask, level, nclevel, output);
             RunConvert(command);
         }
 

@@ -102,7 +102,7 @@ namespace PinDesktop
                 // one. Only the first match is updated, and a Type that is not in the file is
                 // skipped, never added.
                 var xbgtype = from type in rt.Elements("BgType")
-                              where type.Attribute("Type").Value.ToString() == bgtype.Type
+                              where type.Attribute("Type").Value == bgtype.Type
                               select type;
                 if (xbgtype.Count() > 0)
                 {
@@ -138,9 +138,9 @@ namespace PinDesktop
             foreach (var xbgtype in xbgtypes)
             {
                 bgtypelist.Add(new BgType() { 
-                    Type = xbgtype.Attribute("Type").Value.ToString(), 
-                    IsChecked = Convert.ToBoolean(xbgtype.Attribute("IsChecked").Value.ToString()), 
-                    Url = xbgtype.Attribute("Url").Value.ToString() });
+                    Type = xbgtype.Attribute("Type").Value, 
+                    IsChecked = Convert.ToBoolean(xbgtype.Attribute("IsChecked").Value), 
+                    Url = xbgtype.Attribute("Url").Value });
             }
             GetTheme(filename, theme);
 
@@ -257,7 +257,7 @@ namespace PinDesktop
             XElement rt = XElement.Load(filename);
             if (rt.Attribute("Guid") != null)
             {
-                return rt.Attribute("Guid").Value.ToString();
+                return rt.Attribute("Guid").Value;
             }
             else
                 return null;
@@ -403,16 +403,16 @@ namespace PinDesktop
             var defaulttheme = defaultthemes.ElementAt(DefaultThemeIndex - 1);
             // Default theme image paths are stored relative to the application folder. Custom
             // image paths are used exactly as stored.
-            this.ImagePath = AppDomain.CurrentDomain.BaseDirectory + "\\" + defaulttheme.Attribute("ImagePath").Value.ToString();
-            this.BoderColor = Str2Color(defaulttheme.Attribute("BoderColor").Value.ToString());
-            this.FillColor = Str2Color(defaulttheme.Attribute("FillColor").Value.ToString());
+            this.ImagePath = AppDomain.CurrentDomain.BaseDirectory + "\\" + defaulttheme.Attribute("ImagePath").Value;
+            this.BoderColor = Str2Color(defaulttheme.Attribute("BoderColor").Value);
+            this.FillColor = Str2Color(defaulttheme.Attribute("FillColor").Value);
         }
 
         public void GetTheme(XElement theme)
         {
-            this.ImagePath = theme.Attribute("ImagePath").Value.ToString();
-            this.BoderColor = Str2Color(theme.Attribute("BoderColor").Value.ToString());
-            this.FillColor = Str2Color(theme.Attribute("FillColor").Value.ToString());
+            this.ImagePath = theme.Attribute("ImagePath").Value;
+            this.BoderColor = Str2Color(theme.Attribute("BoderColor").Value);
+            this.FillColor = Str2Color(theme.Attribute("FillColor").Value);
         }
 
         /// <summary>

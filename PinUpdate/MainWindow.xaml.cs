@@ -5,7 +5,6 @@ using System.IO;
 using System.Xml.Linq;
 using System.Threading;
 using System.Diagnostics;
-using PinUpdate;
 
 namespace PinUpdate
 {
