@@ -106,15 +106,15 @@ namespace PinDesktop
             // The hook is global and reports clicks anywhere on screen, not just in this window.
             if (e.Button == MouseButtons.Left)
             {
-                System.Drawing.Point tt = e.Location;
+                System.Drawing.Point location = e.Location;
                 //在Story窗口内。
-                if (ClickInPinWindow(tt))
+                if (ClickInPinWindow(location))
                 {
                     // Clicks on the panel's own buttons must not change the selected picture.
                     return;
                 }
                 LoadImages();
-                if (GetIndex(tt))
+                if (GetIndex(location))
                 {
                     if (String.IsNullOrEmpty(currentImage.Title))
                     {
@@ -360,10 +360,9 @@ namespace PinDesktop
                 pinInfos.PinImages.RemoveAll(img => img.Url == currentImage.Url);
                 string bgName = "bg.bmp";
                 ThemeData data = new ThemeData();
-                string pinSettingPath = "PinSetting.xml";
                 // Loads the theme's image path, fill colour and border colour used to compose the
                 // wallpaper.
-                UserParameter.GetTheme(PinPath.PinSettingPath + pinSettingPath, data);
+                UserParameter.GetTheme(PinPath.PinSettingPath + "PinSetting.xml", data);
                 DrawImage.ComposeImageAsync(pinInfos.PinImages, Convert.ToInt32(SystemParameters.PrimaryScreenWidth + 0.5),
                     Convert.ToInt32(SystemParameters.PrimaryScreenHeight + 0.5), PinPath.PinImageSavePath, bgName,
                     72, 192,
@@ -572,8 +571,7 @@ namespace PinDesktop
             {
                 string bgName = "bg.bmp";
                 ThemeData data = new ThemeData();
-                string pinSettingPath = "PinSetting.xml";
-                UserParameter.GetTheme(PinPath.PinSettingPath + pinSettingPath, data);
+                UserParameter.GetTheme(PinPath.PinSettingPath + "PinSetting.xml", data);
                 //应用滤镜
                 int index = pinInfos.PinImages.FindIndex(img => img.Name == currentImage.Name);
                 // 换过壁纸或不喜欢后，选中的图片已不在当前壁纸中
