@@ -1,10 +1,3 @@
-using System.Windows.Forms;
-using System.Drawing.Imaging;
-using Microsoft.Win32;
-using System.Windows.Interop;
-using System.Windows;
-using System.Windows.Controls;
-
 namespace PinDesktop
 {
     /// <summary>

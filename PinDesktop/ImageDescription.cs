@@ -1,8 +1,4 @@
-using System.Windows;
-using Microsoft.Win32;
 using System.Drawing;
-using System.Drawing.Imaging;
-using System.Drawing.Drawing2D;
 
 
 namespace PinDesktop

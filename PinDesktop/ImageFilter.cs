@@ -1,6 +1,4 @@
 using System;
-using System.Windows.Forms;
-using System.Drawing.Imaging;
 using System.ComponentModel;
 using System.Diagnostics;
 

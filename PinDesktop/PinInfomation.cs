@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Windows;
-using Microsoft.Win32;
-using System.Drawing.Imaging;
-using System.Drawing.Drawing2D;
 
 
 namespace PinDesktop

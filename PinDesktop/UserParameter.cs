@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Xml;
-using System.Xml.XPath;
 using System.Xml.Linq;
 using System.IO;
-using System.Windows.Controls;
-using System.Windows;
-using System.Windows.Media;
 
 namespace PinDesktop
 {
