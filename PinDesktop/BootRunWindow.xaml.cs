@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace PinDesktop
 {
     /// <summary>
-    /// BootRunWindow.xaml の相互作用ロジック
+    /// BootRunWindow.xaml 的交互逻辑
     /// </summary>
     public partial class BootRunWindow : Window
     {

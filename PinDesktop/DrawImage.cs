@@ -16,7 +16,7 @@ namespace PinDesktop
         /// <summary>
         /// 最佳Pin组图（未移动图片时）
         /// </summary>
-        /// <param name="imags">图片信息</param>
+        /// <param name="images">图片信息</param>
         /// <param name="width">组图宽度</param>
         /// <param name="height">组图高度</param>
         /// <param name="savepath">保存路径</param>
